@@ -155,18 +155,13 @@ public class OscMessage
     }
 }
 
-public class OscOut : MonoBehaviour
+/// <summary>
+/// What the sender and the receiver share: one UDP socket while open, and the mapped handlers.
+/// </summary>
+public abstract class OscPort : MonoBehaviour
 {
-    private UdpClient socket;
-    private IPEndPoint remote;
-    private Action<OscMessage> handlers;
-
-    public void Open(int port, string ipAddress)
-    {
-        // The socket is not connected, so a port that nobody listens on does not fail later sends.
-        socket = new UdpClient();
-        remote = new IPEndPoint(IPAddress.Parse(ipAddress), port);
-    }
+    protected UdpClient socket;
+    protected Action<OscMessage> handlers;
 
     public void Close()
     {
@@ -180,6 +175,18 @@ public class OscOut : MonoBehaviour
     public void MapAnyMessage(Action<OscMessage> handler)
     {
         handlers += handler;
+    }
+}
+
+public class OscOut : OscPort
+{
+    private IPEndPoint remote;
+
+    public void Open(int port, string ipAddress)
+    {
+        // The socket is not connected, so a port that nobody listens on does not fail later sends.
+        socket = new UdpClient();
+        remote = new IPEndPoint(IPAddress.Parse(ipAddress), port);
     }
 
     /// <summary>
@@ -203,15 +210,12 @@ public class OscOut : MonoBehaviour
     }
 }
 
-public class OscIn : MonoBehaviour
+public class OscIn : OscPort
 {
     /// <summary>
     /// The loopback address, so that no traffic leaves this machine.
     /// </summary>
     public static string localIpAddress { get { return IPAddress.Loopback.ToString(); } }
-
-    private UdpClient socket;
-    private Action<OscMessage> handlers;
 
     /// <summary>
     /// No multicast group is joined: the hub opens its ports with an empty address.
@@ -219,20 +223,6 @@ public class OscIn : MonoBehaviour
     public void Open(int port, string multicastAddress)
     {
         socket = new UdpClient(port);
-    }
-
-    public void Close()
-    {
-        if (socket != null)
-        {
-            socket.Close();
-            socket = null;
-        }
-    }
-
-    public void MapAnyMessage(Action<OscMessage> handler)
-    {
-        handlers += handler;
     }
 
     // Polled by the frame loop, so handlers run on its thread and not on the socket's.
