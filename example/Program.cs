@@ -45,7 +45,9 @@ public static class Program
             {
                 if (line == "port" || line == "metering" || line == "fft")
                 {
+                    // Shown at once too, since the next frame may change it again.
                     scene.Click(line);
+                    Show(scene, shown);
                 }
             }
 
