@@ -8,6 +8,7 @@ using StudioX;
 using StudioX.Utilities;
 using StudioX.Profiles;
 using System;
+using System.Globalization;
 
 /**
  * 
@@ -98,6 +99,8 @@ public class HubPluginManager : StudioxNetworkBase
 
     [SerializeField]
     private bool arePortsOpen = false;
+
+    private bool reopenPortsOnEnable = false;
 
      [SerializeField]
     private int activePluginToolCountInVR = 0;
@@ -292,8 +295,12 @@ public class HubPluginManager : StudioxNetworkBase
         // This subscription must be mirrored exactly in UnSubscribeFromPlayerEvents; a handler
         // left out there stays attached to the hub singleton after this object is disabled.
         SubscribeToPlayerEvents();
-        
 
+        // Ports that OnDisable closed are opened again; the first enable leaves them to Start.
+        if (reopenPortsOnEnable)
+        {
+            OpenPorts();
+        }
     }
 
 
@@ -304,6 +311,8 @@ public class HubPluginManager : StudioxNetworkBase
     {
         UnSubscribeFromPlayerEvents();
 
+        // Ports closed by the port toggle stay closed when this object is enabled again.
+        reopenPortsOnEnable = arePortsOpen;
         ClosePort();
     }
 
@@ -458,7 +467,7 @@ public class HubPluginManager : StudioxNetworkBase
              fftInPort.text = "14001";
          }
 
-        // The flag is only bookkeeping; nothing shown reads it before opening or closing.
+        // OnDisable reads the flag to know whether OnEnable should open the ports again.
         arePortsOpen = true;
     }
 
@@ -575,9 +584,9 @@ public class HubPluginManager : StudioxNetworkBase
         ToggleFFT("master", false);
 
         // Every track is sent its own FFT-off message 0.1 seconds apart, so a large session does
-        // not send all of them in the same frame. The dictionary is enumerated across the yields,
-        // so tracks should not be added or removed while this runs.
-        foreach (var kvp in TrackIDandInfo)
+        // not send all of them in the same frame. A copy is enumerated across the yields, since
+        // tracks can be added or removed while this runs.
+        foreach (var kvp in new List<KeyValuePair<string, TrackInfo>>(TrackIDandInfo))
         {
             ToggleFFT(kvp.Key, false);
 
@@ -1422,19 +1431,21 @@ public class HubPluginManager : StudioxNetworkBase
             
         // The value is a comma-separated string, "l,r" or "l,r,ls,rs". "0.5,0.25" gives l 0.5, r
         // 0.25 and both surround values 0.
+        // The plugin writes a point for the decimals, so the values are read the same way under
+        // every culture.
         string[] vuStringArray = GetStringValue(1, incomingMessage).Split(char.Parse(","));
-        float l = float.Parse(vuStringArray[0]);
-        float r = float.Parse(vuStringArray[1]);
+        float l = float.Parse(vuStringArray[0], CultureInfo.InvariantCulture);
+        float r = float.Parse(vuStringArray[1], CultureInfo.InvariantCulture);
 
         float ls = 0;
         float rs = 0;
 
-        // With more than two values all four are read, so a three-value string would fail at index
-        // 3.
+        // With more than two values the surround values are read, and a missing right surround
+        // value stays 0.
         if (vuStringArray.Length > 2)
         {
-            ls = float.Parse(vuStringArray[2]);
-            rs = float.Parse(vuStringArray[3]);
+            ls = float.Parse(vuStringArray[2], CultureInfo.InvariantCulture);
+            rs = vuStringArray.Length > 3 ? float.Parse(vuStringArray[3], CultureInfo.InvariantCulture) : 0;
         }
 
         HubOutbound_S.Instance.InvokeOnPluginMetering(uid, l, r, ls, rs);

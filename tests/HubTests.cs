@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using StudioX;
@@ -29,11 +30,16 @@ public class HubTests : HubTest
     }
 
     [Fact]
-    public void Link_DisablingTheHubClosesItsPorts()
+    public void Link_DisablingTheHubClosesItsPortsAndEnablingReopensThem()
     {
         Assert.False(InPortsFree());
         scene.loop.Disable(scene.hub);
         Assert.True(InPortsFree());
+
+        scene.loop.Enable(scene.hub);
+        Assert.False(InPortsFree());
+        vr.GetPluginStatusEvt("t1");
+        AssertSent(toChannel, "/studiox/status t1 1");
     }
 
     [Fact]
@@ -235,13 +241,25 @@ public class HubTests : HubTest
     {
         OpenTool("t1");
         Register("t2");
-        Play(14000, "/studiox/waveform", "master", "0.5,0.25");
-        Play(14000, "/studiox/waveformStereo", "t1", "0.1,0.2,0.3,0.4");
-        Play(14000, "/studiox/waveform", "t2", "0.1,0.2");
+        // The plugin always writes a point, whatever this machine's culture.
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            Play(14000, "/studiox/waveform", "master", "0.5,0.25");
+            Play(14000, "/studiox/waveformStereo", "t1", "0.1,0.2,0.3,0.4");
+            Play(14000, "/studiox/waveform", "t2", "0.1,0.2");
+            Play(14000, "/studiox/waveform", "master", "0.5,0.25,0.1");
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
+
         scene.Click("metering");
         Play(14000, "/studiox/waveform", "master", "0.5,0.25");
 
-        AssertForwarded("OnPluginMetering master 0.5 0.25 0 0", "OnPluginMetering t1 0.1 0.2 0.3 0.4");
+        AssertForwarded("OnPluginMetering master 0.5 0.25 0 0", "OnPluginMetering t1 0.1 0.2 0.3 0.4", "OnPluginMetering master 0.5 0.25 0.1 0");
     }
 
     [Fact]
