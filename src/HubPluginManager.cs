@@ -1028,7 +1028,7 @@ public class HubPluginManager : StudioxNetworkBase
     {
         // The address is split on '/', so "/studiox/outgain" gives "", "studiox" and "outgain";
         // the action name is always the third piece, and any deeper path pieces are ignored.
-        string[] adressString = incomingMessage.address.Split(char.Parse("/"));
+        string[] adressString = incomingMessage.address.Split('/');
         
         if(adressString.Length < 3)
         {
@@ -1433,7 +1433,7 @@ public class HubPluginManager : StudioxNetworkBase
         // 0.25 and both surround values 0.
         // The plugin writes a point for the decimals, so the values are read the same way under
         // every culture.
-        string[] vuStringArray = GetStringValue(1, incomingMessage).Split(char.Parse(","));
+        string[] vuStringArray = GetStringValue(1, incomingMessage).Split(',');
         float l = float.Parse(vuStringArray[0], CultureInfo.InvariantCulture);
         float r = float.Parse(vuStringArray[1], CultureInfo.InvariantCulture);
 
